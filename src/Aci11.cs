@@ -117,7 +117,7 @@ public class Zalvavel : Car
         //We use the Mouse position to read the input, but the script works with the touch input, since that
         //Unity the touch just become a mouse click.
 
-        if (!GameTools.Paused && UserData.Control == CarControl.Tilt)
+        if (!GameTools.Paused && UserData.Control == ControlType.TiltControl)
         {
             if (Input.GetMouseButton(0))
             {
@@ -275,7 +275,7 @@ public class Zalvavel : Car
     private void GetInput()
     {
         TorqueInput = _braking ? -1 : 1;
-        if (UserData.Control == CarControl.Tilt)
+        if (UserData.Control == ControlType.TiltControl)
         {
             //Get the touch only if the player is using the tilt control.
             SteerInput = Mathf.Clamp(Input.acceleration.x * (GameTools.Level.Type == GameType.Drift ? 1.5f : 0.9f), -1f, 1f);

@@ -27,7 +27,7 @@ public class IASBanner : MonoBehaviour
             if ((IsBackscreen && Singleton<GameManager>.Instance.BackscreenAdsReady) || 
                 (!IsBackscreen && Singleton<GameManager>.Instance.MainAdsReady))
             {
-                _texture.mainTexture = Singleton<GameManager>.Instance.GetAdTexture(IsBackscreen, Id, out _url);
+                _texture.mainTexture = Singleton<GameManager>.Instance.GetAdTexture(IsBackscreen, Id, ref _url);
                 NGUITools.AddWidgetCollider(gameObject);
 
                 _loaded = true;

@@ -72,7 +72,7 @@ public struct Level
 
 public enum WheelType
 {
-	Front ,
+	Forward ,
 	Rear
 }
 
@@ -83,4 +83,13 @@ public struct Wheel
 	public WheelCollider				ACollider ;
 	public Transform						WheelTransform ;
 	public WheelType						Type ;
+}
+
+[System.Serializable]
+public class SoundEffects
+{
+	public AudioClip Start ;
+	public AudioClip Main ;
+	public AudioClip Hit ;
+	public AudioClip Drift ;
 }

@@ -109,6 +109,22 @@ public class ClassicRaceManager : MonoBehaviour
 
     }
 
+    void Update()
+    {
+        if (!Singleton<GameManager>.Instance.Race)
+            return;
+
+        for (int i = 0; i < Cars.Count; i++)
+        {
+            var lapWayPoint = LapsWayPoints.Find(lw => lw.Lap == Places[i].Lap);
+            if (lapWayPoint != null && lapWayPoint.WayPoint < Waypoints.path.Count - 1 &&
+                Vector3.Distance(Waypoints.path[lapWayPoint.WayPoint].position, Cars[i].transform.position) < Waypoints.Delta)
+                lapWayPoint.WayPoint++;
+        }
+
+        CheckPlace();
+    }
+
     public void EnableCars()
     {
         foreach (var car in Cars)
