@@ -51,8 +51,10 @@ public class Host
 				if ((target = Find(name)) != null) target.SendMessage("OnPress", w[0] == "press");
 				break;
 			case "drag":
+				if ((target = Find(name)) == null) break;
+				target.SendMessage("OnDrag");
 				Input.mousePosition += new Vector3(F(w[2]), F(w[3]), 0);
-				if ((target = Find(name)) != null) target.SendMessage("OnDrag");
+				target.SendMessage("OnDrag");
 				break;
 			case "touch":
 				Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0);

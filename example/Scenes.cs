@@ -167,7 +167,9 @@ public static class Scenes
 
 		var cam = Go("GarageCam", null, true, "MainCamera");
 		cam.AddComponent<Camera>();
-		var shake = cam.AddComponent<CamShake>();
+		var shake = Add<CamShake>("BackgroundCam");
+		shake.gameObject.AddComponent<Camera>();
+		shake.transform.position = V(0, 2, -8);
 		shake.Delta = 0.05f;
 		shake.Speed = 2;
 		ui.GarageCam = cam.transform;

@@ -313,7 +313,7 @@ namespace UnityEngine
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(array.GetValue(i), map), i);
 				return copy;
 			}
-			if (type.IsSerializable && !type.IsPrimitive && !type.IsEnum && type != typeof(string) && type.Assembly != typeof(Engine).Assembly)
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsPrimitive && !type.IsEnum && type != typeof(string) && type.Assembly != typeof(Engine).Assembly)
 			{
 				var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 				CopyFields(v, copy, map);

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: time, screen, input, log, application, player prefs and downloads.
 // The host sets the touch, keys and tilt; the reads are computed from them. PlayerPrefs live in the file
 // that PlayerPrefs.FilePath names; WWW downloads for real (http_proxy is honoured; file and relative
-// paths are read from disk).
+// paths are read from disk at once).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -139,13 +139,12 @@ namespace UnityEngine
 		static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		readonly Task<byte[]> _download;
 
-		public WWW(string url) { _download = Download(url); }
-
-		static async Task<byte[]> Download(string url)
+		public WWW(string url)
 		{
 			var uri = new Uri(new Uri(Directory.GetCurrentDirectory() + "/"), url);
-			if (uri.IsFile) return await File.ReadAllBytesAsync(uri.LocalPath);
-			return await _http.GetByteArrayAsync(uri);
+			if (!uri.IsFile) _download = _http.GetByteArrayAsync(uri);
+			else try { _download = Task.FromResult(File.ReadAllBytes(uri.LocalPath)); }
+			catch (IOException e) { _download = Task.FromException<byte[]>(e); }
 		}
 
 		internal bool isDone { get { return _download.IsCompleted; } }
