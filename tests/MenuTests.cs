@@ -77,7 +77,7 @@ public class MenuTests
 
 	static bool LockShows(int level)
 	{
-		return Game.Find(level.ToString()).transform.GetChild(0).gameObject.activeSelf;
+		return Object.FindObjectsOfType<Lock>().Any(l => l.transform.parent.name == level.ToString());
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration, Impulse }
 
 	public class Rigidbody : Component
 	{
@@ -29,8 +29,7 @@ namespace UnityEngine
 			{
 				case ForceMode.Force: return v * (Engine.FixedStep / mass);
 				case ForceMode.Acceleration: return v * Engine.FixedStep;
-				case ForceMode.Impulse: return v / mass;
-				default: return v;
+				default: return v / mass;
 			}
 		}
 	}
