@@ -327,10 +327,10 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
 			var r = new Routine { owner = owner, routine = routine, name = name };
-			if (routine == null) return r.handle;
+			if (routine == null) return null;
 			_routines.Add(r);
 			Step(r);
-			return r.handle;
+			return new Coroutine();
 		}
 
 		internal static void StopCoroutines(MonoBehaviour owner, string name)
@@ -340,7 +340,7 @@ namespace UnityEngine
 
 		static void End(Routine r)
 		{
-			r.done = r.handle.done = true;
+			r.done = true;
 			_routines.Remove(r);
 		}
 
@@ -369,20 +369,15 @@ namespace UnityEngine
 			public float until;
 			public int frame;
 			public bool done;
-			public readonly Coroutine handle = new Coroutine();
 
 			public bool Ready()
 			{
 				if (wait is WaitForSeconds) return Time.time >= until;
 				if (wait is WWW www) return www.isDone;
-				if (wait is Coroutine c) return c.done;
 				return true;
 			}
 		}
 	}
 
-	public class Coroutine
-	{
-		internal bool done;
-	}
+	public class Coroutine { }
 }

@@ -91,10 +91,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
 
-	public class AsyncOperation
-	{
-		public bool isDone { get { return true; } }
-	}
+	public class AsyncOperation { }
 
 	public class WaitForSeconds
 	{
