@@ -17,5 +17,6 @@ public static class Program
 		var host = new Host();
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) host.Run(line);
+		PlayerPrefs.Save();   // the end of the input closes the application, which writes the prefs as Unity does
 	}
 }

@@ -113,7 +113,7 @@ public static class Scenes
 	static GameObject PlayerCar(string name, float topSpeed)
 	{
 		var root = CarBody<Zalvavel>(name, "Player", topSpeed);
-		root.transform.position = V(6, 0, 0);
+		root.transform.position = V(3, 0, 0);
 		var car = root.GetComponent<Zalvavel>();
 		car.IsPlayer = true;
 		car.AiPointDistance = 5;
@@ -187,7 +187,7 @@ public static class Scenes
 		var turntable = garage.gameObject.AddComponent<LoopRotation>();
 		turntable.RotationVector = Vector3.up;
 		turntable.Speed = 20;
-		garage.Cars = new List<ViewCar> { ViewCar(garage, "Racer", 0.7f, 50, 0.6f), ViewCar(garage, "Formula", 0.9f, 60, 0.8f), ViewCar(garage, "Buggy", 0.5f, 40, 0.5f) };
+		garage.Cars = new List<ViewCar> { ViewCar(garage, "Racer", 0.7f, 0.5f, 0.6f), ViewCar(garage, "Formula", 0.9f, 0.6f, 0.8f), ViewCar(garage, "Buggy", 0.5f, 0.4f, 0.5f) };
 		var showroom = Add<GarageView>("GarageViewCar", garage.gameObject);
 		Box(showroom.gameObject, V(2, 1, 3));
 
@@ -259,13 +259,14 @@ public static class Scenes
 			for (int i = 0; i < 20; i++)
 			{
 				var point = Go("Point" + i, spline.gameObject).transform;
-				point.position = V(-6 + 4 * lane, 0, 10 * i);
+				point.position = V(-3 + 2 * lane, 0, 10 * i);
 				spline.path.Add(point);
 			}
 			paths.Interfaces.Add(spline);
 		}
+		paths.Interfaces[3].Delta = 7;   // the waypoints of the Classic race: a car in any lane passes within it
 		Box(Go("Ground"), V(40, 1, 400)).center = V(0, -0.5f, 0);
-		Box(Go("Barrier"), V(2, 2, 2), ObstacleLayer).transform.position = V(-2, 1, 100);
+		Box(Go("Barrier"), V(2, 2, 2), ObstacleLayer).transform.position = V(-1, 1, 100);
 
 		var ui = Add<GameplayUI>("GameplayUI");
 		var pause = Go("PauseWindow", ui.gameObject, false);
@@ -293,13 +294,9 @@ public static class Scenes
 		ui.SteerControl = Go("SteerControl", game);
 		ui.TouchControl = Go("TouchControl", game);
 		ui.Tutorial = Add<Tut>("Tutorial", game, false).gameObject;
-		if (type == GameType.Drift) Add<Steer>("Wheel", ui.SteerControl).Cam = cam.GetComponent<Camera>();
-		else
-		{
-			var wheel = Add<UI2DSprite>("Wheel", ui.SteerControl);
-			wheel.height = 120;
-			wheel.gameObject.AddComponent<MouseDrag>().Cam = cam.GetComponent<Camera>();
-		}
+		var wheel = Add<UI2DSprite>("Wheel", ui.SteerControl);
+		wheel.height = 120;
+		wheel.gameObject.AddComponent<MouseDrag>().Cam = cam.GetComponent<Camera>();
 		Add<ArrowSteers>("Left", ui.SteerControl);
 		Add<ArrowSteers>("Right", ui.SteerControl);
 		Add<NitroSprite>("Nitro", ui.SteerControl).nitro = true;

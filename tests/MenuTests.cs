@@ -97,6 +97,7 @@ public class MenuTests
 
 		game.Run("click Right");
 		Assert.Equal("Formula", Game.Get<UILabel>("CarName").text);
+		Assert.Equal(0.6f, Game.Get<UI2DSprite>("Speed").fillAmount);   // a 0-to-1 bar
 		Assert.True(Game.Shows("CarLock"));
 		Assert.Equal("Need to unlock level 4", Game.Get<UILabel>("LockedCarMessage").text);
 		Assert.Equal(1, Singleton<GameManager>.Instance.PlayerCarIndex);

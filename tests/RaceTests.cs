@@ -78,7 +78,7 @@ public class RaceTests
 	[Fact]
 	public void SteerModeWheelArrowsAndButtonsDriveTheCar()
 	{
-		using var game = new Game("Control=0").Race(1);
+		using var game = new Game("Control=0").Race(3);
 		var car = Zalvavel.Instance;
 		Assert.True(Game.Shows("SteerControl"));
 		Assert.False(Game.Shows("TouchControl"));
@@ -107,16 +107,16 @@ public class RaceTests
 	{
 		using var game = new Game().Race(2);
 		var car = Zalvavel.Instance;
-		car.transform.position = new Vector3(7, 0, 52);
+		car.transform.position = new Vector3(3.5f, 0, 52);
 		game.Run("wait 0.1");
 		Assert.True(Game.Shows("ResetButton"));
 		game.Run("click Reset");
-		Assert.Equal(new Vector3(2, 1, 50), car.transform.position);
+		Assert.Equal(new Vector3(1, 1, 50), car.transform.position);
 		Assert.False(Game.Shows("ResetButton"));
 
 		car.transform.position = new Vector3(20, 0, 131);
 		game.Run("enter OffRoad");
-		Assert.Equal(new Vector3(2, 0, 130), car.transform.position);
+		Assert.Equal(new Vector3(1, 0, 130), car.transform.position);
 		Assert.False(car.rigidbody.isKinematic);
 	}
 
@@ -128,7 +128,7 @@ public class RaceTests
 		Assert.Equal(3, ais.Length);
 		var runner = ais[0];
 		var car = runner.GetComponent<AICar>();
-		Assert.Equal(new Vector3(-6, 0, 0), car.transform.position);
+		Assert.Equal(new Vector3(-3, 0, 0), car.transform.position);
 		Assert.Equal(1, runner.CurrentPathObject);
 		runner.rigidbody.velocity = new Vector3(0, 0, 20);
 		game.Run("wait 0.5");
@@ -138,15 +138,15 @@ public class RaceTests
 		Assert.Equal(1f, car.TorqueInput);
 
 		var avoider = ais[1];
-		avoider.transform.position = new Vector3(-2, 0, 90);
+		avoider.transform.position = new Vector3(-1, 0, 90);
 		game.Run("wait 1.6");
 		Assert.Equal(avoider.AvoidSenstivity, avoider._avoidSteer);
 		Assert.Equal(0f, ais[2]._avoidSteer);
 
 		var stuck = ais[2].GetComponent<AICar>();
-		stuck.transform.position = new Vector3(2.5f, 0, 41);
+		stuck.transform.position = new Vector3(1.5f, 0, 41);
 		game.Run("wait 2.1");
-		Assert.Equal(new Vector3(2, 1, 40), stuck.transform.position);
+		Assert.Equal(new Vector3(1, 1, 40), stuck.transform.position);
 	}
 
 	[Fact]
@@ -165,7 +165,7 @@ public class RaceTests
 		game.Run("speed 30", "wait 1");
 		Assert.Equal(4, manager.LapsWayPoints[0].WayPoint);
 		Assert.Equal("1/4\nLap: 1/1", UI.PlaceLabel.text);
-		manager.Cars[2].transform.position = new Vector3(6, 0, 45);
+		manager.Cars[2].transform.position = new Vector3(1, 0, 45);   // ahead in its own lane
 		game.Run("wait 0.02");
 		Assert.Equal("2/4\nLap: 1/1", UI.PlaceLabel.text);
 		game.Run("wait 5.5", "enter LapTrigger");
@@ -200,8 +200,11 @@ public class RaceTests
 		string ai = manager.Cars[0].name;
 		game.Run("enter LapTrigger " + ai);
 		Assert.Equal(2, manager.Places[0].Lap);
-		manager.LapsWayPoints[1].WayPoint = 19;
-		game.Run("enter LapTrigger " + ai);
+		player.transform.position = manager.Waypoints.path[0].position;
+		game.Run("speed 50 " + ai, "wait 2");
+		Assert.Equal("2/4", UI.PlaceLabel.text.Split('\n')[0]);
+		game.Run("wait 2", "enter LapTrigger " + ai);
+		Assert.Equal(19, manager.LapsWayPoints[1].WayPoint);
 		Assert.True(Game.Shows("GameOverWindow"));
 		Assert.False(Game.Shows("WinWindow"));
 		Assert.Equal(1, UserData.UnlockedLevel);
