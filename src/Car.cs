@@ -385,7 +385,7 @@ public class Car : MonoBehaviour
     {
         //This algorithm aloows more turning on low speed driving, in high speed the turning will be minimal
         if (speed > TopSpeed * 0.5f)
-            return maximumTurn * 0.5f;
+            return minimumTurn;
         float t = 1f - (speed / (TopSpeed * 0.5f));
         return minimumTurn + t * (maximumTurn - minimumTurn);
     }
@@ -581,7 +581,7 @@ public class Car : MonoBehaviour
         rigidbody.AddRelativeTorque(Vector3.up * (velocity.magnitude / TopSpeed * SteerInput * 10000));
 
         //We rotate the car to comand like a tilt, a visual effect only, just to bring more life to the game
-        Body.transform.localRotation = Quaternion.Euler(_verticalLean, Body.transform.localRotation.y, _horizontalLean);
+        Body.transform.localRotation = Quaternion.Euler(_verticalLean, Body.transform.localEulerAngles.y, _horizontalLean);
     }
     #endregion
 }

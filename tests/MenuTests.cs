@@ -22,6 +22,10 @@ public class MenuTests
 		Assert.False(LockShows(2));
 		Assert.False(Game.Shows("Loading"));
 		Assert.True(Game.Shows("GameManager"));  // kept across scenes
+
+		using var high = new Game("UnlockedLevel=12").Run("wait 0.1");
+		Assert.All(UserData.UnlockedCars, Assert.True);   // a car for every two levels, up to the last
+		Assert.DoesNotContain("Exception", high.Log.ToString());
 	}
 
 	[Fact]

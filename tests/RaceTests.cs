@@ -50,7 +50,7 @@ public class RaceTests
 		game.Run("speed 25", "wait 0.1");
 		Assert.Equal("248  KM/H", UI.SpeedLabel.text);
 		Assert.Equal(car.SlipFactor, car.wheels[1].ACollider.sidewaysFriction.stiffness);
-		Assert.Equal(15f, car.wheels[0].ACollider.steerAngle / car.SteerInput, 1);   // half the turn at speed
+		Assert.Equal(car.minimumTurn, car.wheels[0].ACollider.steerAngle / car.SteerInput, 1);   // the least turn at speed
 		Assert.False(Game.Shows("ResetButton"));
 
 		game.Run("touch 100 100", "wait 0.1");
@@ -172,7 +172,7 @@ public class RaceTests
 		Assert.True(Game.Shows("WinWindow"));
 		Assert.False(Game.Shows("GameUi"));
 		Assert.Equal(2, UserData.UnlockedLevel);
-		Assert.Contains("Level 2 Complete", game.Log.ToString());
+		Assert.Contains("Level 1 Complete", game.Log.ToString());
 		Assert.False(manager.enabled);
 		game.Run("wait 0.1");
 		Assert.Equal(1f, Zalvavel.Instance.TorqueInput);
@@ -245,6 +245,7 @@ public class RaceTests
 		game.Run("slip 0", "wait 14.1");
 		Assert.True(Game.Shows("WinWindow"));
 		Assert.Equal(4, UserData.UnlockedLevel);
+		Assert.True(UserData.UnlockedCars[2]);   // a car for every two levels
 
 		using var lost = new Game().Race(3);
 		lost.Run("speed 20", "slip 3", "wait 1", "slip 0", "wait 19.1");

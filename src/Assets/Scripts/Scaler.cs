@@ -44,6 +44,14 @@ public class Scaler : MonoBehaviour
 		}
 	}
 
+	void OnEnable()
+	{
+		if(Execute == Execution.OnEnable)
+		{
+			Scale();
+		}
+	}
+
 	void Update()
 	{
 		if(Execute == Execution.OnUpdate)

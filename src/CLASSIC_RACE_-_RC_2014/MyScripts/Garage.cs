@@ -16,8 +16,8 @@ public class Garage : MonoBehaviour
 	[HideInInspector] public Vector3 Position;
 	[HideInInspector] public Quaternion Rotation;
 
-	private readonly float _horizontalDelta = 180.0f / Screen.width;
-	private readonly float _verticalDelta = 180.0f / Screen.height;
+	private float _horizontalDelta;
+	private float _verticalDelta;
 
 	private Vector3 _mousePosition;
 	private Vector3 _toEuler;
@@ -31,6 +31,8 @@ public class Garage : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
+		_horizontalDelta = 180.0f / Screen.width;
+		_verticalDelta = 180.0f / Screen.height;
 
 		Position = transform.position;
 		Rotation = transform.rotation;

@@ -94,7 +94,7 @@ public class KnockdownManager : MonoBehaviour
 	        if (GameTools.Level.Number >= UserData.UnlockedLevel)
 	        {
 	            UserData.UnlockedLevel++;
-	            GoogleAnalytics.Instance.LogScreen("Level " + UserData.UnlockedLevel + " Complete");
+	            GoogleAnalytics.Instance.LogScreen("Level " + GameTools.Level.Number + " Complete");
 	        }
 
 

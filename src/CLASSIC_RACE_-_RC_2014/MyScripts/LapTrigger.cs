@@ -36,7 +36,7 @@ public class LapTrigger : MonoBehaviour
                         if (GameTools.Level.Number >= UserData.UnlockedLevel)
                         {
                             UserData.UnlockedLevel++;
-                            GoogleAnalytics.Instance.LogScreen("Level " + UserData.UnlockedLevel + " Complete");
+                            GoogleAnalytics.Instance.LogScreen("Level " + GameTools.Level.Number + " Complete");
                         }
 
 

@@ -31,6 +31,10 @@ public class Steer : MonoBehaviour
 
 	void OnPress ( bool pressed )
 	{
+		if ( pressed )
+		{
+			OnClick () ;
+		}
 		if ( ! pressed )
 		{
 			Zalvavel.Instance.SteerInput = 0 ;

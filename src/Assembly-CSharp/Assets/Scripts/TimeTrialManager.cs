@@ -55,7 +55,7 @@ public class TimeTrialManager : MonoBehaviour
 			if ( GameTools.Level.Number >= UserData.UnlockedLevel )
 			{
 				UserData.UnlockedLevel ++ ;
-				GoogleAnalytics.Instance.LogScreen("Level " + UserData.UnlockedLevel + " Complete") ;
+				GoogleAnalytics.Instance.LogScreen("Level " + GameTools.Level.Number + " Complete") ;
 			}
 
 			GameplayUI.Instance.GameUi.SetActive ( false ) ;

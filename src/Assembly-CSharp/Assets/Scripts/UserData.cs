@@ -20,8 +20,8 @@ public class UserData
 		{
 			_unlockedLevel = value ;
 
-			int tValue = _unlockedLevel % 2 ;
-			tValue = Mathf.Clamp ( tValue , 0 , 9 ) ;
+			int tValue = _unlockedLevel / 2 ;
+			tValue = Mathf.Clamp ( tValue , 0 , UnlockedCars.Count - 1 ) ;
 			if ( UnlockedCars [ tValue ] == false )
 			{
 				UnlockedCars [ tValue ] = true ;
@@ -119,8 +119,8 @@ public class UserData
 			}
 		}
 
-		int i = UnlockedLevel % 2 ;
-		i = Mathf.Clamp ( i , 1 , 9 ) ;
+		int i = UnlockedLevel / 2 ;
+		i = Mathf.Clamp ( i , 1 , UnlockedCars.Count - 1 ) ;
 		for ( int j = 1 ; j <= i ; j ++)
 		{
 			UnlockedCars [ j ] = true ;
@@ -129,8 +129,8 @@ public class UserData
 
 	public static void CheckForUnlockedCar ( int index )
 	{
-		int i = UnlockedLevel % 2 ;
-		i = Mathf.Clamp ( i , 1 , 9 ) ;
+		int i = UnlockedLevel / 2 ;
+		i = Mathf.Clamp ( i , 1 , UnlockedCars.Count - 1 ) ;
 		for ( int j = 1 ; j <= i ; j ++)
 		{
 			UnlockedCars [ j ] = true ;

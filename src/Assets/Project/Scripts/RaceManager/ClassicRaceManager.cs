@@ -26,7 +26,7 @@ public class Place
 
     public override string ToString()
     {
-        return "Name ";
+        return "Name " + Name;
     }
 }
 

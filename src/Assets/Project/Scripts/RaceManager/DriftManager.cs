@@ -40,7 +40,7 @@ public class DriftManager : MonoBehaviour
                 if (GameTools.Level.Number >= UserData.UnlockedLevel)
                 {
                     UserData.UnlockedLevel++;
-                    GoogleAnalytics.Instance.LogScreen("Level " + UserData.UnlockedLevel + " Complete");
+                    GoogleAnalytics.Instance.LogScreen("Level " + GameTools.Level.Number + " Complete");
                 }
 
 

@@ -105,7 +105,10 @@ public class GameManager : Singleton<GameManager>
         yield return jsonWWW;
 
         if (!string.IsNullOrEmpty(jsonWWW.error) || string.IsNullOrEmpty(jsonWWW.text))
+        {
+            jsonWWW.Dispose();
             yield break;
+        }
         var rootNode = JSON.Parse(jsonWWW.text);
         foreach (JSONNode node in rootNode["slots"].AsArray)
         {
@@ -130,6 +133,11 @@ public class GameManager : Singleton<GameManager>
         var jsonWWW = new WWW(JsonUrl);
 
         yield return jsonWWW;
+        if (!string.IsNullOrEmpty(jsonWWW.error) || string.IsNullOrEmpty(jsonWWW.text))
+        {
+            jsonWWW.Dispose();
+            yield break;
+        }
         var rootNode = JSON.Parse(jsonWWW.text);
         var sorted = SortJsonAscending(rootNode);
         jsonWWW.Dispose();

@@ -32,7 +32,7 @@ public class GameTools : MonoBehaviour
     {
         while (Mathf.Abs(Camera.main.fieldOfView - value) > 0.1f)
         {
-            Camera.main.fieldOfView += Time.deltaTime * 20;
+            Camera.main.fieldOfView = Mathf.MoveTowards(Camera.main.fieldOfView, value, Time.deltaTime * 20);
             yield return null;
         }
         Camera.main.fieldOfView = value;
@@ -46,6 +46,6 @@ public class GameTools : MonoBehaviour
 
     public static float Convert_Meters_Per_Second_To_Kilometers_Per_Hour(float value)
     {
-        return value * 7.6f;
+        return value * 3.6f;
     }
 }
