@@ -65,7 +65,7 @@ public class Host
 			case "back": Input.PressKey(KeyCode.Escape); Frame(); break;
 			case "tilt": Input.acceleration = new Vector3(F(w[1]), 0, 0); break;
 			case "speed":
-				target = w.Length > 2 ? Find(w[2].Replace('_', ' '), w.Length > 3 ? int.Parse(w[3]) : 0) : Zalvavel.Instance.gameObject;
+				target = w.Length > 2 ? Find(w[2].Replace('_', ' '), w.Length > 3 ? int.Parse(w[3]) : 0) : PlayerCar.Instance.gameObject;
 				if (target != null)
 				{
 					var body = target.GetComponent<Rigidbody>();
@@ -73,10 +73,10 @@ public class Host
 				}
 				break;
 			case "slip":
-				foreach (var wheel in Zalvavel.Instance.wheels) wheel.ACollider.sidewaysSlip = F(w[1]);
+				foreach (var wheel in PlayerCar.Instance.wheels) wheel.ACollider.sidewaysSlip = F(w[1]);
 				break;
 			case "enter":
-				var car = w.Length > 2 ? Find(w[2], w.Length > 3 ? int.Parse(w[3]) : 0) : Zalvavel.Instance.gameObject;
+				var car = w.Length > 2 ? Find(w[2], w.Length > 3 ? int.Parse(w[3]) : 0) : PlayerCar.Instance.gameObject;
 				if ((target = Find(name)) != null && car != null)
 				{
 					target.SendMessage("OnTriggerEnter", car.GetComponent<Car>().Body.GetComponent<Collider>());
@@ -86,9 +86,9 @@ public class Host
 				break;
 			case "hit":
 				target = name != null ? Find(name, w.Length > 2 ? int.Parse(w[2]) : 0) : UnityEngine.Object.FindObjectsOfType<AICar>()
-					.OrderBy(c => Vector3.Distance(c.transform.position, Zalvavel.Instance.transform.position)).Select(c => c.gameObject).FirstOrDefault();
+					.OrderBy(c => Vector3.Distance(c.transform.position, PlayerCar.Instance.transform.position)).Select(c => c.gameObject).FirstOrDefault();
 				if (target != null)
-					Zalvavel.Instance.gameObject.SendMessage("OnCollisionEnter", new Collision
+					PlayerCar.Instance.gameObject.SendMessage("OnCollisionEnter", new Collision
 					{
 						gameObject = target,
 						rigidbody = target.GetComponent<Rigidbody>(),

@@ -112,9 +112,9 @@ public static class Scenes
 
 	static GameObject PlayerCar(string name, float topSpeed)
 	{
-		var root = CarBody<Zalvavel>(name, "Player", topSpeed);
+		var root = CarBody<PlayerCar>(name, "Player", topSpeed);
 		root.transform.position = V(3, 0, 0);
-		var car = root.GetComponent<Zalvavel>();
+		var car = root.GetComponent<PlayerCar>();
 		car.IsPlayer = true;
 		car.AiPointDistance = 5;
 		car.Sounds = new SoundEffects { Start = Clip("EngineStart"), Main = Clip("Engine"), Hit = Clip("Hit", 0.5f), Drift = Clip("Skid", 0.5f) };
@@ -194,7 +194,7 @@ public static class Scenes
 		var levels = Go("LevelsUI", menu.gameObject);
 		var background = Add<Scaler>("Background", levels);
 		background.SType = Scaler.SelfType.Background;
-		var glow = Add<Slaqner>("Glow", levels);
+		var glow = Add<GlowAnimation>("Glow", levels);
 		glow.Glows = new List<GameObject> { Go("Glow1", glow.gameObject, false), Go("Glow2", glow.gameObject, false), Go("Glow3", glow.gameObject, false) };
 		Level(menu, levels, 1, new Level { Type = GameType.Classic, LapMax = 1 }, "Classic");
 		Level(menu, levels, 2, new Level { Type = GameType.TimeTrial, TimeMax = 30 }, "Countdown");

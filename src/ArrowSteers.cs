@@ -10,7 +10,7 @@ public class ArrowSteers : MonoBehaviour
 
     void Update()
     {
-        Zalvavel.Instance.SteerInput += _delta * Time.deltaTime;
+        PlayerCar.Instance.SteerInput += _delta * Time.deltaTime;
     }
 
     void OnPress(bool pressed)
@@ -31,7 +31,7 @@ public class ArrowSteers : MonoBehaviour
         else
         {
             _delta = 0;
-            Zalvavel.Instance.SteerInput = 0;
+            PlayerCar.Instance.SteerInput = 0;
         }
     }
 }

@@ -142,7 +142,7 @@ public class MenuTests
 		Assert.False(Game.Shows("Menu"));
 		game.Run("wait 3.1");
 		Assert.Equal("Drift", Application.loadedLevelName);
-		Assert.Equal("Racer(Clone)", Zalvavel.Instance.name);
+		Assert.Equal("Racer(Clone)", PlayerCar.Instance.name);
 	}
 
 	[Fact]
@@ -212,7 +212,7 @@ public class MenuTests
 		var shake = Game.Find("BackgroundCam").transform;
 		float camY = shake.position.y;
 		Assert.Equal(1.78f / 1.6f, Game.Find("Background").transform.localScale.x, 2);
-		var glows = Object.FindObjectsOfType<Slaqner>()[0].Glows;
+		var glows = Object.FindObjectsOfType<GlowAnimation>()[0].Glows;
 		var lit = new System.Collections.Generic.List<int>();
 		for (int i = 0; i < 40; i++)
 		{

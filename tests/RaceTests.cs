@@ -17,7 +17,7 @@ public class RaceTests
 		game.Run("touch 640 600", "untouch");
 		Assert.True(Game.Shows("GameplayUI"));
 		Assert.Equal("3", UI.TimerLabel.text);
-		Assert.Equal(Zalvavel.Instance.Sounds.Start, Zalvavel.Instance.audio.clip);
+		Assert.Equal(PlayerCar.Instance.Sounds.Start, PlayerCar.Instance.audio.clip);
 		Assert.True(SmoothFollow.Instance.enabled);
 		game.Run("wait 2");
 		Assert.Equal("1", UI.TimerLabel.text);
@@ -26,7 +26,7 @@ public class RaceTests
 		game.Run("wait 1.1");
 		Assert.True(Singleton<GameManager>.Instance.Race);
 		Assert.False(Game.Shows("TimerLabel"));
-		Assert.Equal(Zalvavel.Instance.Sounds.Main, Zalvavel.Instance.audio.clip);
+		Assert.Equal(PlayerCar.Instance.Sounds.Main, PlayerCar.Instance.audio.clip);
 		Assert.False(Object.FindObjectsOfType<GameStartCamera>()[0].enabled);
 
 		using var untouched = new Game();
@@ -38,7 +38,7 @@ public class RaceTests
 	public void TiltSteersAndTouchZonesBrakeAndBoostTheCar()
 	{
 		using var game = new Game().Race(2);
-		var car = Zalvavel.Instance;
+		var car = PlayerCar.Instance;
 		game.Run("tilt 0.5", "wait 0.1");
 		Assert.Equal(0.45f, car.SteerInput, 3);
 		Assert.Equal(30 * 0.45f, car.wheels[0].ACollider.steerAngle, 2);
@@ -79,7 +79,7 @@ public class RaceTests
 	public void SteerModeWheelArrowsAndButtonsDriveTheCar()
 	{
 		using var game = new Game("Control=0").Race(3);
-		var car = Zalvavel.Instance;
+		var car = PlayerCar.Instance;
 		Assert.True(Game.Shows("SteerControl"));
 		Assert.False(Game.Shows("TouchControl"));
 		game.Run("tilt 0.5", "drag Wheel 0 40");
@@ -106,7 +106,7 @@ public class RaceTests
 	public void AStoppedCarShowsResetAndOffRoadPutsItBackOnTheTrack()
 	{
 		using var game = new Game().Race(2);
-		var car = Zalvavel.Instance;
+		var car = PlayerCar.Instance;
 		car.transform.position = new Vector3(3.5f, 0, 52);
 		game.Run("wait 0.1");
 		Assert.True(Game.Shows("ResetButton"));
@@ -155,7 +155,7 @@ public class RaceTests
 		using var game = new Game("UnlockedLevel=1").Race(1);
 		var manager = ClassicRaceManager.Instance;
 		Assert.Equal(4, manager.Cars.Count);
-		Assert.Same(Zalvavel.Instance, manager.Cars[3]);
+		Assert.Same(PlayerCar.Instance, manager.Cars[3]);
 		Assert.Equal("1/4\nLap: 1/1", UI.PlaceLabel.text);
 
 		game.Run("enter LapTrigger");
@@ -175,7 +175,7 @@ public class RaceTests
 		Assert.Contains("Level 1 Complete", game.Log.ToString());
 		Assert.False(manager.enabled);
 		game.Run("wait 0.1");
-		Assert.Equal(1f, Zalvavel.Instance.TorqueInput);
+		Assert.Equal(1f, PlayerCar.Instance.TorqueInput);
 	}
 
 	[Fact]
@@ -186,7 +186,7 @@ public class RaceTests
 		GameTools.Level.LapMax = 2;
 		game.Race(1);
 		var manager = ClassicRaceManager.Instance;
-		var player = Zalvavel.Instance;
+		var player = PlayerCar.Instance;
 		foreach (var point in manager.Waypoints.path)
 		{
 			player.transform.position = point.position;
@@ -222,8 +222,8 @@ public class RaceTests
 		Assert.Equal(3, UserData.UnlockedLevel);
 		Assert.False(Game.Get<Collider>("TimeTrialEnd").enabled);
 		game.Run("wait 1");
-		Assert.Equal(1f, Zalvavel.Instance.TorqueInput);
-		Assert.Equal(Zalvavel.Instance.TheSpline.Current, Zalvavel.Instance.CurrentPathObject);
+		Assert.Equal(1f, PlayerCar.Instance.TorqueInput);
+		Assert.Equal(PlayerCar.Instance.TheSpline.Current, PlayerCar.Instance.CurrentPathObject);
 
 		using var late = new Game("UnlockedLevel=2").Race(2);
 		late.Run("wait 30.6");
@@ -236,12 +236,12 @@ public class RaceTests
 	{
 		using var game = new Game().Race(3);
 		Assert.True(Game.Shows("DriftLabel"));
-		Assert.Equal(1.5f, Zalvavel.Instance.SlipFactor);
+		Assert.Equal(1.5f, PlayerCar.Instance.SlipFactor);
 		game.Run("speed 20", "slip 2", "wait 1");
-		Assert.Equal(0f, Zalvavel.Instance._drift);
+		Assert.Equal(0f, PlayerCar.Instance._drift);
 		game.Run("slip -3", "wait 5");
-		Assert.InRange(Zalvavel.Instance._drift, 300, 600);
-		Assert.Equal(Mathf.RoundToInt(Zalvavel.Instance._drift) + " /300", UI.DriftLabel.text);
+		Assert.InRange(PlayerCar.Instance._drift, 300, 600);
+		Assert.Equal(Mathf.RoundToInt(PlayerCar.Instance._drift) + " /300", UI.DriftLabel.text);
 		game.Run("slip 0", "wait 14.1");
 		Assert.True(Game.Shows("WinWindow"));
 		Assert.Equal(4, UserData.UnlockedLevel);
@@ -294,7 +294,7 @@ public class RaceTests
 		game.Run("click Music", "click Sound", "click Control");
 		Assert.Equal(0, UserData.Music);
 		Assert.Equal(0f, Singleton<MainAudio>.Instance.audio.volume);
-		Assert.Equal(0f, Zalvavel.Instance.audio.volume);
+		Assert.Equal(0f, PlayerCar.Instance.audio.volume);
 		Assert.Equal(ControlType.SteerControl, UserData.Control);
 		Assert.Equal("ControlOff", UI.ControlButton.AButton.normalSprite2D.name);
 		game.Run("click Resume");
@@ -339,7 +339,7 @@ public class RaceTests
 	{
 		using var game = new Game().Race(1);
 		Assert.InRange(int.Parse(Game.Get<UILabel>("FpsLabel").text.Substring(5)), 45, 50);
-		var car = Zalvavel.Instance.transform;
+		var car = PlayerCar.Instance.transform;
 		var cam = Camera.main.transform;
 		Assert.Equal(car.position.z - 1.81f, cam.position.z, 2);
 		Assert.Equal(car.position.y + 1, cam.position.y, 2);
@@ -352,8 +352,8 @@ public class RaceTests
 		game.Run("enter BrakeZone " + ai.name);
 		Assert.Equal(10f, ai.rigidbody.velocity.z, 2);
 
-		Zalvavel.Instance.rigidbody.velocity = new Vector3(0, 0, 10);
+		PlayerCar.Instance.rigidbody.velocity = new Vector3(0, 0, 10);
 		game.Run("enter BoostZone");
-		Assert.Equal(10.5f, Zalvavel.Instance.rigidbody.velocity.z, 2);
+		Assert.Equal(10.5f, PlayerCar.Instance.rigidbody.velocity.z, 2);
 	}
 }

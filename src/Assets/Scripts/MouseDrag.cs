@@ -40,7 +40,7 @@ public class MouseDrag : MonoBehaviour
 
 		transform.rotation = Quaternion.AngleAxis(Mathf.Clamp(_direction * current.y * _coef, -30.0f, 30.0f), Vector3.forward);
 
-		Zalvavel.Instance.SteerInput = Mathf.Clamp(-_direction * current.y * _coef * 0.025f, -1.0f, 1.0f);
+		PlayerCar.Instance.SteerInput = Mathf.Clamp(-_direction * current.y * _coef * 0.025f, -1.0f, 1.0f);
 	}
 
 	private void OnPress(bool presssed)
@@ -48,7 +48,7 @@ public class MouseDrag : MonoBehaviour
 		if (presssed == false)
 		{
 			transform.rotation = Quaternion.identity;
-			Zalvavel.Instance.SteerInput = 0.0f;
+			PlayerCar.Instance.SteerInput = 0.0f;
 			_direction = -10.0f;
 			mousePos = Vector3.zero;
 		}

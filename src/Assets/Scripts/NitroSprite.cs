@@ -10,16 +10,16 @@ public class NitroSprite : MonoBehaviour
 		{
 			if(nitro)
 			{
-				Zalvavel.Instance.UseNitro();
+				PlayerCar.Instance.UseNitro();
 			}
 			else
 			{
-				Zalvavel.Instance.Brake();
+				PlayerCar.Instance.Brake();
 			}
 		}
 		else
 		{
-			Zalvavel.Instance.DisableBrakeNitro();
+			PlayerCar.Instance.DisableBrakeNitro();
 		}
 	}
 }

@@ -28,7 +28,7 @@ public class SmoothFollow : MonoBehaviour
 	{
 	    if (!target)
 	    {
-	        target = Zalvavel.Instance.transform;
+	        target = PlayerCar.Instance.transform;
 	    }
 	}
 	

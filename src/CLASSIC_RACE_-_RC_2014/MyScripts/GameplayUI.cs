@@ -50,7 +50,7 @@ public class GameplayUI : MonoBehaviour
 		Singleton<MainAudio>.Instance.Play();
 
 
-		Zalvavel.Instance.audio.volume = (float)UserData.Sound;
+		PlayerCar.Instance.audio.volume = (float)UserData.Sound;
 	}
 	public void ButtonClicks ()
 	{
@@ -58,7 +58,7 @@ public class GameplayUI : MonoBehaviour
 		{
             case "Pause": 
                 {
-                    Zalvavel.Instance.audio.Pause();
+                    PlayerCar.Instance.audio.Pause();
 
 					GameTools.Paused = true;
 
@@ -77,7 +77,7 @@ public class GameplayUI : MonoBehaviour
                 {
 					GameTools.Paused = false;
 
-					Zalvavel.Instance.audio.Play ();
+					PlayerCar.Instance.audio.Play ();
 
 					PauseWindow.SetActive (false);
 					GameUi.SetActive (true);
@@ -93,7 +93,7 @@ public class GameplayUI : MonoBehaviour
 
 					Time.timeScale = 1;
 					Singleton<MainAudio>.Instance.Stop ();
-					Zalvavel.Instance.audio.Stop ();
+					PlayerCar.Instance.audio.Stop ();
 
 					Singleton<GameManager>.Instance.Race = false;
 					LoadingScript.LevelName = "Garage";
@@ -136,7 +136,7 @@ public class GameplayUI : MonoBehaviour
 
                     Time.timeScale = 1;
 					Singleton<GameManager>.Instance.Race = false;
-                    Zalvavel.Instance.audio.Stop();
+                    PlayerCar.Instance.audio.Stop();
 
 					LoadingScript.LevelName = Application.loadedLevelName;
 
@@ -159,7 +159,7 @@ public class GameplayUI : MonoBehaviour
 
 				    SoundButton.ChangeSprite(UserData.Sound == 1);
 
-					Zalvavel.Instance.audio.volume = (float)UserData.Sound;
+					PlayerCar.Instance.audio.volume = (float)UserData.Sound;
 				} break;
 
 		    case "Control": 
@@ -171,11 +171,11 @@ public class GameplayUI : MonoBehaviour
 					SteerControl.SetActive (UserData.Control == ControlType.SteerControl);
 					TouchControl.SetActive (UserData.Control == ControlType.TiltControl);
 
-					Zalvavel.Instance.TorqueInput = 1;
+					PlayerCar.Instance.TorqueInput = 1;
 				} break;
 			case "Reset":
 				{
-					Zalvavel.Instance.Reset ();
+					PlayerCar.Instance.Reset ();
 					UIButton.current.transform.parent.gameObject.SetActive (false);
 				} break;
 			case "Restart":
@@ -184,7 +184,7 @@ public class GameplayUI : MonoBehaviour
 					
 					Time.timeScale = 1;
 					Singleton<GameManager>.Instance.Race = false;
-					Zalvavel.Instance.audio.Stop();
+					PlayerCar.Instance.audio.Stop();
 					
 					LoadingScript.LevelName = Application.loadedLevelName;
 					

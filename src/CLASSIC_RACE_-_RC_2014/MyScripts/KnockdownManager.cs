@@ -74,7 +74,7 @@ public class KnockdownManager : MonoBehaviour
 
             AdMob_Manager.Instance.showInterstitial(false);
 
-            Zalvavel.Instance.EnableAi();
+            PlayerCar.Instance.EnableAi();
             enabled = false;
 	    }
 	}
@@ -98,7 +98,7 @@ public class KnockdownManager : MonoBehaviour
 	        }
 
 
-	        Zalvavel.Instance.EnableAi();
+	        PlayerCar.Instance.EnableAi();
 	        enabled = false;
 	        return;
 	    }

@@ -22,7 +22,7 @@ public class LapTrigger : MonoBehaviour
                     {
 						GameplayUI.Instance.GameOverWindow.SetActive (true);
 						
-						Zalvavel.Instance.EnableAi ();
+						PlayerCar.Instance.EnableAi ();
                         GameplayUI.Instance.GameUi.SetActive(false);
 						ClassicRaceManager.Instance.enabled = false;
 						return;
@@ -41,7 +41,7 @@ public class LapTrigger : MonoBehaviour
 
 
 
-						Zalvavel.Instance.EnableAi ();
+						PlayerCar.Instance.EnableAi ();
                         GameplayUI.Instance.GameUi.SetActive(false);
 						ClassicRaceManager.Instance.enabled = false;
                     }

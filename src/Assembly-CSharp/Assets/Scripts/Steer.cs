@@ -37,7 +37,7 @@ public class Steer : MonoBehaviour
 		}
 		if ( ! pressed )
 		{
-			Zalvavel.Instance.SteerInput = 0 ;
+			PlayerCar.Instance.SteerInput = 0 ;
 			StopCoroutine ( "ResetRot" ) ;
 			StartCoroutine ( "ResetRot" ) ;
 		}

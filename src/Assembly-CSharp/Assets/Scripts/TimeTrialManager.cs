@@ -39,7 +39,7 @@ public class TimeTrialManager : MonoBehaviour
 
 			AdMob_Manager.Instance.showInterstitial ( false ) ;
 
-			Zalvavel.Instance.EnableAi () ;
+			PlayerCar.Instance.EnableAi () ;
 			
 			this.enabled = false ;
 		}
@@ -60,7 +60,7 @@ public class TimeTrialManager : MonoBehaviour
 
 			GameplayUI.Instance.GameUi.SetActive ( false ) ;
 
-			Zalvavel.Instance.EnableAi () ;
+			PlayerCar.Instance.EnableAi () ;
 
 			End = false ;
 

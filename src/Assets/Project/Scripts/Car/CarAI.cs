@@ -25,7 +25,7 @@ public class CarAI : MonoBehaviour
     public float _stuckTimer;
     private float _brakingTimer;
     public int CurrentPathObject;
-    private AICar _zalvavel;
+    private AICar _car;
     private bool _dontSteer;
     public float _avoidSteer;
     private float _rayTimer;
@@ -33,9 +33,9 @@ public class CarAI : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-	    _zalvavel = GetComponent<AICar>();
-	    _zalvavel.TorqueInput = 1;
-        _zalvavel.TheSpline.Current=CurrentPathObject;
+	    _car = GetComponent<AICar>();
+	    _car.TorqueInput = 1;
+        _car.TheSpline.Current=CurrentPathObject;
 	}
 
 	// Update is called once per frame
@@ -51,12 +51,12 @@ public class CarAI : MonoBehaviour
             if (_stuckTimer > 2)
             {
                 _stuckTimer = 0;
-                _zalvavel.Reset();
+                _car.Reset();
             }
         }
         else
         {
-            _zalvavel.TorqueInput = 1;
+            _car.TorqueInput = 1;
             _dontSteer = false;
         }
 	    _rayTimer += Time.deltaTime;
@@ -148,17 +148,17 @@ public class CarAI : MonoBehaviour
 
     private void GetSteer()
     {
-        Vector3 goodDir = transform.InverseTransformPoint(_zalvavel.TheSpline.path[CurrentPathObject].position);
+        Vector3 goodDir = transform.InverseTransformPoint(_car.TheSpline.path[CurrentPathObject].position);
         float newSteer = (goodDir.x / goodDir.magnitude) + _avoidSteer;
         if (!_dontSteer)
-            _zalvavel.SteerInput = newSteer;
+            _car.SteerInput = newSteer;
 
         if (goodDir.magnitude <= Distance)
         {
             CurrentPathObject++;
-            if (CurrentPathObject >= _zalvavel.TheSpline.path.Count)
+            if (CurrentPathObject >= _car.TheSpline.path.Count)
                 CurrentPathObject = 0;
-            _zalvavel.TheSpline.Current = CurrentPathObject;
+            _car.TheSpline.Current = CurrentPathObject;
         }
     }
 }

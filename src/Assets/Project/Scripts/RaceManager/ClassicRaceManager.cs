@@ -94,7 +94,7 @@ public class ClassicRaceManager : MonoBehaviour
 
         Instantiate(Singleton<GameManager>.Instance.PlayerCars[Singleton<GameManager>.Instance.PlayerCarIndex]);
         Cars = FindObjectsOfType<Car>().ToList();
-        Cars = Cars.OrderBy(car => car is Zalvavel).ToList();
+        Cars = Cars.OrderBy(car => car is PlayerCar).ToList();
         for (int i = 0; i < Cars.Count; i++)
         {
             Places.Add( new Place(1, Cars[i].name, 1));

@@ -29,7 +29,7 @@ public class DriftManager : MonoBehaviour
         GameplayUI.Instance.PlaceLabel.text = Mathf.RoundToInt(_timer) + "/" + GameTools.Level.TimeMax;
 	    if (_timer <= 0)
 	    {
-	        if (Zalvavel.Instance._drift >= GameTools.Level.DriftMax)
+	        if (PlayerCar.Instance._drift >= GameTools.Level.DriftMax)
 	        {
 	            GameplayUI.Instance.GameUi.SetActive(false);
 	            GameplayUI.Instance.WinWindow.SetActive(true);
@@ -44,7 +44,7 @@ public class DriftManager : MonoBehaviour
                 }
 
 
-	            Zalvavel.Instance.EnableAi();
+	            PlayerCar.Instance.EnableAi();
                 this.enabled = false;
 	        }
 	        else
@@ -53,7 +53,7 @@ public class DriftManager : MonoBehaviour
                 GameplayUI.Instance.GameOverWindow.SetActive(true);
                 AdMob_Manager.Instance.showInterstitial(false);
 
-                Zalvavel.Instance.EnableAi();
+                PlayerCar.Instance.EnableAi();
                 this.enabled = false;
 
 	        }

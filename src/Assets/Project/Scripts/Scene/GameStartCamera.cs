@@ -50,7 +50,7 @@ public class GameStartCamera : MonoBehaviour
             yield return null;
         }
 
-        Zalvavel.Instance.StartAudio();
+        PlayerCar.Instance.StartAudio();
 
         _animator.enabled =false;
         SmoothFollow.Instance.enabled = true;
@@ -71,7 +71,7 @@ public class GameStartCamera : MonoBehaviour
             ClassicRaceManager.Instance.EnableCars();
         }
         GameplayUI.Instance.Tutorial.SetActive(true);
-        Zalvavel.Instance.BeginEngineAudio();
+        PlayerCar.Instance.BeginEngineAudio();
 
         Singleton<GameManager>.Instance.Race = true;
         this.enabled = false;

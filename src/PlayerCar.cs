@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class Zalvavel : Car
+public class PlayerCar : Car
 {
     public SoundEffects Sounds;      //Sounds effect of the current car
 
@@ -18,7 +18,7 @@ public class Zalvavel : Car
     private float _resetTimer;
 
     //We will use this static intaed of the singleton class
-    public static Zalvavel Instance;
+    public static PlayerCar Instance;
 
     #region RaceMannagerVars
     //All this vars are used by the raceMannager

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Slaqner : MonoBehaviour
+public class GlowAnimation : MonoBehaviour
 {
 
 #region Variables
