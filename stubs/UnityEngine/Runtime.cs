@@ -49,8 +49,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && _touching; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _touching && !_wasTouching; }
 		public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key); }
-		// No joystick or keyboard axis is attached here.
-		public static float GetAxis(string axisName) { return 0; }
 
 		internal static void EndFrame()
 		{

@@ -41,8 +41,6 @@ public class SmoothFollow : MonoBehaviour
 
 		_heightFlag *= -1.0f;
 
-		float angleX = Input.GetAxis("Horizontal");
-
 		float wantedRotationAngle = target.eulerAngles.y;
 		float wantedHeight = target.position.y + height;
 
@@ -54,8 +52,6 @@ public class SmoothFollow : MonoBehaviour
 
 		Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
 
-		Vector3 pos = Vector3.zero;
-		
 		transform.position = target.position;
 		transform.position -= currentRotation * Vector3.forward * distance;
 		transform.position = new Vector3(transform.position.x, currentHeight, transform.position.z);

@@ -50,7 +50,7 @@ public class GameplayUI : MonoBehaviour
 		Singleton<MainAudio>.Instance.Play();
 
 
-		PlayerCar.Instance.audio.volume = (float)UserData.Sound;
+		PlayerCar.Instance.audio.volume = UserData.Sound;
 	}
 	public void ButtonClicks ()
 	{
@@ -159,12 +159,12 @@ public class GameplayUI : MonoBehaviour
 
 				    SoundButton.ChangeSprite(UserData.Sound == 1);
 
-					PlayerCar.Instance.audio.volume = (float)UserData.Sound;
+					PlayerCar.Instance.audio.volume = UserData.Sound;
 				} break;
 
 		    case "Control": 
                 {
-                    UserData.Control = (ControlType) (UserData.Control == ControlType.SteerControl ? 0 : 1);
+                    UserData.Control = UserData.Control == ControlType.SteerControl ? ControlType.TiltControl : ControlType.SteerControl;
 
                     ControlButton.ChangeSprite(UserData.Control == ControlType.TiltControl);
 

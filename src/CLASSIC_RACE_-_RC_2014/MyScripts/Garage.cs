@@ -39,7 +39,7 @@ public class Garage : MonoBehaviour
 
 		Cars = Cars.OrderBy(car => car.TopSpeed).ToList();
 
-		audio.volume = (float) UserData.Music;
+		audio.volume = UserData.Music;
 
 		Cars [0].gameObject.SetActive (true);
 		for (int i = 0; i < Cars [0].Colors.Count; i++) {

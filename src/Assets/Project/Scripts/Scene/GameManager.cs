@@ -211,8 +211,8 @@ public class GameManager : Singleton<GameManager>
             url = BackscreenAds[id - 1].AdUrl;
             if (url.Contains(BundleId))
             {
-                url = BackscreenAds[3].AdUrl;
-                return BackscreenAds[3].AdTexture;
+                url = BackscreenAds[BackscreenAdLimit].AdUrl;
+                return BackscreenAds[BackscreenAdLimit].AdTexture;
             }
             return BackscreenAds[id - 1].AdTexture;
         }
